@@ -53,17 +53,16 @@ namespace Fluent.CacheControl
             process.Init();
         }
 
-        private bool AddInterno(CacheRequest cacheContent)
+        private OperationReturn AddInterno(CacheRequest cacheContent)
         {
             this.LocalFluentCacheControl.Add(cacheContent.Key, cacheContent.Content, cacheContent.TimeOut);
-            // Always true; a duplicate key that MemoryCache ignored is still reported as success.
-            return true;
+            return new OperationReturn(eOperationReturn.SUCCESS);
         }
 
-        private bool DeleteInterno(string id)
+        private OperationReturn DeleteInterno(string id)
         {
             this.LocalFluentCacheControl.Remove(id);
-            return true;
+            return new OperationReturn(eOperationReturn.SUCCESS);
         }
 
         private object GetInterno(string id)

@@ -58,9 +58,8 @@ namespace Fluent.CacheControl
             {
                 // Absolute expiry: the entry is removed after timeOut whether or not it is read.
                 var date = DateTimeOffset.Now.AddSeconds(timeOut.TotalSeconds);
-                // MemoryCache.Add does not replace an existing key, so re-adding a live key keeps
-                // the old value and expiry.
-                this.Cache.Add(key, obj, date);
+                // Set replaces a live entry with the same key, with the new value and expiry.
+                this.Cache.Set(key, obj, date);
             }
         }
     }
