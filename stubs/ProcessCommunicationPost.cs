@@ -13,7 +13,8 @@ namespace Fluent.ProcessCommunication
     /// </summary>
     public class ProcessCommunicationPost
     {
-        private const int ResponseTimeOut = 10 * 1000;
+        // Prazo para alcançar o canal quando quem chama não dá um.
+        private const int ConnectTimeOut = 10 * 1000;
 
         private string Client { get; set; }
 
@@ -60,7 +61,7 @@ namespace Fluent.ProcessCommunication
         /// </summary>
         public void PostAsync(object content)
         {
-            Send(Client, new Package { Content = JsonConvert.SerializeObject(content) }, ResponseTimeOut);
+            Send(Client, new Package { Content = JsonConvert.SerializeObject(content) }, ConnectTimeOut);
         }
 
         /// <summary>
@@ -68,7 +69,7 @@ namespace Fluent.ProcessCommunication
         /// </summary>
         public void Response(string transportKey, object content)
         {
-            Send(transportKey, content, ResponseTimeOut);
+            Send(transportKey, content, ConnectTimeOut);
         }
 
         private static void Send(string pipeName, object content, int timeOut)
