@@ -177,7 +177,7 @@ namespace Fluent.CacheControl
                 AddAsync(key, cache, timeout.Add(timeout));
             }
             else if (cache.Expired)
-                System.Threading.Tasks.Task.Run(() =>
+                Task.Run(() =>
                 {
                     // This mutates the same instance whose Content is returned below, on another
                     // thread. Concurrent callers that see it expired each start their own refresh.
